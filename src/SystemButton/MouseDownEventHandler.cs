@@ -1,0 +1,7 @@
+namespace RaldaBex.Common.SystemButton
+{
+    /// <summary>
+    /// 鼠标事件
+    /// </summary>
+    public delegate void MouseDownEventHandler();
+}
