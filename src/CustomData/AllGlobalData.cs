@@ -9,7 +9,7 @@ namespace RaldaBex.Common.CustomData
     class AllGlobalData
     {
         //程序所在目录，以路径分隔符结尾
-        public static string AppPath = AppDomain.CurrentDomain.BaseDirectory;
+        public static string AppPath = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\', '/') + System.IO.Path.DirectorySeparatorChar;
 
         //客户端密钥，随每个账号请求发送
         public static string keys = "raldabex-pcbox";
