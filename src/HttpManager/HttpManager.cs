@@ -35,6 +35,7 @@ namespace RaldaBex.Common.HttpManager
                 HttpWebResponse response = req.GetResponse() as HttpWebResponse;
                 StreamReader reader = new StreamReader(response.GetResponseStream(), defaultEncoding);
                 result = reader.ReadToEnd();
+                response.Close();
             }
             catch (Exception oe)
             {
@@ -57,6 +58,7 @@ namespace RaldaBex.Common.HttpManager
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();
                 StreamReader reader = new StreamReader(response.GetResponseStream(), defaultEncoding);
                 result = reader.ReadToEnd();
+                response.Close();
             }
             catch { }
             return result;
