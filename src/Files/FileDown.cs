@@ -39,6 +39,7 @@ namespace RaldaBex.Common.Files
             HttpWebRequest requests = (HttpWebRequest)WebRequest.Create(url);
             HttpWebResponse responses = (HttpWebResponse)requests.GetResponse();
             long length = responses.ContentLength;
+            responses.Close();
             filesize = length;
             // Passes the current count, which is still 0 here, and uses the returned value as the
             // resume offset.
@@ -97,7 +98,7 @@ namespace RaldaBex.Common.Files
                 if (File.Exists(path + filename) && File.Exists(path + filename + ".temp"))
                     stream = new FileStream(path + filename, FileMode.Open, FileAccess.ReadWrite);
                 else
-                    stream = new FileStream(path + filename + ".temp", FileMode.Create, FileAccess.ReadWrite);
+                    stream = new FileStream(path + filename + ".temp", FileMode.OpenOrCreate, FileAccess.ReadWrite);
 
                 HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create(url);
                 request.AddRange(startPosition, Convert.ToInt32(filesize));
