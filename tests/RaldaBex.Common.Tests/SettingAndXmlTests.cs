@@ -115,5 +115,16 @@ namespace RaldaBex.Common.Tests
             Assert.Equal(Keys.None, ToolHotKey.GetKeys("b"));
             Assert.Equal(Keys.None, ToolHotKey.GetKeys("F1"));
         }
+
+        [Fact]
+        public void BossKeyFromSettingStringsRegistersAndUnregisters()
+        {
+            using (Form form = new Form())
+            {
+                ToolHotKey.KeyModifiers modifiers = ToolHotKey.GetAKey("Ctrl") | ToolHotKey.GetAKey("Alt");
+                Assert.True(ToolHotKey.RegisterHotKey(form.Handle, 100, modifiers, ToolHotKey.GetKeys("B")));
+                Assert.True(ToolHotKey.UnregisterHotKey(form.Handle, 100));
+            }
+        }
     }
 }
