@@ -125,7 +125,6 @@ namespace GameBoxServer
             {
                 JToken user = accounts.FirstOrDefault(a => (string)a["user_name"] == q["user_name"]);
                 string checkin = q["user_id"] + "@" + DateTime.Today.ToString("yyyy-MM-dd");
-                bool known = accounts.Any(a => (string)a["user_id"] == q["user_id"]);
                 switch (q["sign"])
                 {
                     case "user_login":
@@ -150,7 +149,7 @@ namespace GameBoxServer
                         });
                         return "success";
                     case "user_checkin":
-                        return known && checkins.Add(checkin) ? "success" : "error";
+                        return accounts.Any(a => (string)a["user_id"] == q["user_id"]) && checkins.Add(checkin) ? "success" : "error";
                     case "user_checkin_status":
                         return checkins.Contains(checkin) ? "1" : "0";
                 }

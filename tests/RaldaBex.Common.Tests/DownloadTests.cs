@@ -15,13 +15,12 @@ namespace RaldaBex.Common.Tests
         const string Url = "http://www.gamebox.example/download/client.air";
         readonly GameBoxServer.Server server = GameBoxService.Start();
         readonly string appPath = AllGlobalData.AppPath;
-        readonly string folder = Path.Combine(Path.GetTempPath(), "raldabex-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+        readonly string folder = SettingAndXmlTests.NewFolder();
         readonly Form form = new Form();
 
         public DownloadTests()
         {
             // the download records go to the program's folder: here one of the test's
-            Directory.CreateDirectory(folder);
             AllGlobalData.AppPath = folder;
             form.Show();
         }

@@ -13,7 +13,7 @@ namespace RaldaBex.Common.Tests
         // The database the program makes at its start, from the shipped schema, in a folder of the test's.
         static string NewDatabase()
         {
-            string path = Path.Combine(Path.GetTempPath(), "raldabex-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            string path = SettingAndXmlTests.NewFolder();
             SQLiteDB db = new SQLiteDB();
             db.createNewDatabase(path + "Data\\", "User_data.db");
             db.connectToDatabase(path, "Data\\User_data.db");
@@ -101,8 +101,7 @@ namespace RaldaBex.Common.Tests
         [Fact]
         public void WithoutTheDatabaseFileNothingIsFoundAndNoFileIsMade()
         {
-            string path = Path.Combine(Path.GetTempPath(), "raldabex-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
-            Directory.CreateDirectory(path);
+            string path = SettingAndXmlTests.NewFolder();
             UserDaoAction.insertUser(path, User("1001", "alice", "pw1"), 2);
             UserDaoAction.insertSmallUser(path, "1001", User("2001", "alice_1", "p1"));
             GameDaoAction.insertGame(path, Game("1", "s1.host"));

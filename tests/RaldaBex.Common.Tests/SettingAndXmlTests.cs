@@ -10,7 +10,8 @@ namespace RaldaBex.Common.Tests
 {
     public class SettingAndXmlTests
     {
-        static string NewFolder()
+        // a new empty folder of the test's, its path ending with a separator
+        internal static string NewFolder()
         {
             string path = Path.Combine(Path.GetTempPath(), "raldabex-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
             Directory.CreateDirectory(path);
