@@ -57,8 +57,11 @@ namespace RaldaBex.Common.Files
             DnItem.DownSize = downsize.ToString("f2") + "M/" + maxsize.ToString("f2") + "M";
             // Example: 1.50M of 3.00M gives 50.
             DnItem.DownProgressBar = Convert.ToInt32((downsize / maxsize) * 100);
-            if (totalDownloadedByte >= filesize)
+            // The file is renamed once the worker thread has closed it.
+            if (totalDownloadedByte >= filesize && (ths == null || !ths.IsAlive))
             {
+                if (timer != null)
+                    timer.Dispose();
                 if (File.Exists(path + filename + ".temp"))
                 {
                     File.Move(path + filename + ".temp", path + filename);
@@ -90,10 +93,9 @@ namespace RaldaBex.Common.Files
         //启动多线程下载文件
         private void DownloadFile()
         {
-
+            Stream stream = null, ns = null;
             try
             {
-                Stream stream;
                 long startPosition = totalDownloadedByte;
                 if (File.Exists(path + filename) && File.Exists(path + filename + ".temp"))
                     stream = new FileStream(path + filename, FileMode.Open, FileAccess.ReadWrite);
@@ -101,10 +103,10 @@ namespace RaldaBex.Common.Files
                     stream = new FileStream(path + filename + ".temp", FileMode.OpenOrCreate, FileAccess.ReadWrite);
 
                 HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create(url);
-                request.AddRange(startPosition, Convert.ToInt32(filesize));
+                request.AddRange(startPosition, filesize);
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();
                 long totalSize = response.ContentLength;//总大小
-                Stream ns = response.GetResponseStream();
+                ns = response.GetResponseStream();
                 totalDownloadedByte = startPosition;
                 byte[] read = new byte[1024 * 4];
                 int size = ns.Read(read, 0, (int)read.Length);
@@ -136,6 +138,10 @@ namespace RaldaBex.Common.Files
             }
             catch (Exception ex)
             {
+                if (ns != null)
+                    ns.Close();
+                if (stream != null)
+                    stream.Close();
                 HttpTool.SubmitLog(HttpTool.GetMethodInfo() + ex.ToString());
             }
             // This also runs after a logged failure, so how far the download got is still

@@ -88,5 +88,49 @@ namespace RaldaBex.Common.Tests
             second.DownStart();
             AssertFinished(later);
         }
+
+        [Fact]
+        public void DownloadThatFailedStartsAgainOnItsTempFile()
+        {
+            string served = server.FilesFolder + "download/client.air";
+            DownBoxItemNow item = NewItem();
+            FileDown down = new FileDown(Url, folder, "client.air", "客户端", item);
+            // the file is gone from the service when the download starts, and back for the next start
+            long logged = File.Exists(server.LogFile) ? new FileInfo(server.LogFile).Length : 0;
+            File.Move(served, served + ".away");
+            try
+            {
+                down.DownStart();
+                Pump(() => File.Exists(server.LogFile) && new FileInfo(server.LogFile).Length > logged);
+            }
+            finally
+            {
+                File.Move(served + ".away", served);
+            }
+            down.DownStop();
+            down.DownStart();
+            AssertFinished(item);
+        }
+
+        [Fact]
+        public void DownloadOfAFileOver2GBStarts()
+        {
+            string big = server.FilesFolder + "download/big.air";
+            using (FileStream file = File.Create(big))
+                file.SetLength(3L << 30);
+            try
+            {
+                DownBoxItemNow item = NewItem();
+                FileDown down = new FileDown("http://www.gamebox.example/download/big.air", folder, "big.air", "大文件", item);
+                Assert.Equal("0.00M/3072.00M", item.DownSize);
+                down.DownStart();
+                Pump(() => File.Exists(folder + "big.air.temp") && new FileInfo(folder + "big.air.temp").Length > (1 << 20));
+                down.DownStop();
+            }
+            finally
+            {
+                File.Delete(big);
+            }
+        }
     }
 }
