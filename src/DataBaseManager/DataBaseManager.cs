@@ -186,7 +186,7 @@ namespace RaldaBex.Common.DataBaseManager
                 sql.connectToDatabase(path, "Data\\User_data.db");
                 string a = "select user_id, user_name, user_pass, user_nick, user_email, list_rank from user where user_name=@user_name";
                 SQLiteDataReader reader = sql.ExecuteRead(a, SQLiteDB.Param("@user_name", user_name));
-                while (reader.Read())
+                while (reader != null && reader.Read())
                 {
                     user = new UserBean();
                     user.user_id = reader.GetString(0);
@@ -196,7 +196,8 @@ namespace RaldaBex.Common.DataBaseManager
                     user.user_email = reader.GetString(4);
                     user.list_rank = reader.GetInt32(5);
                 }
-                reader.Close();
+                if (reader != null)
+                    reader.Close();
                 sql.closeToDatabase();
             }
             return user;
@@ -223,7 +224,7 @@ namespace RaldaBex.Common.DataBaseManager
                 sql.connectToDatabase(path, "Data\\User_data.db");
                 string a = "select user_id, user_name, user_pass, user_nick, user_email, list_rank from user where list_rank=2";
                 SQLiteDataReader reader = sql.ExecuteRead(a);
-                while (reader.Read())
+                while (reader != null && reader.Read())
                 {
                     user = new UserBean();
                     user.user_id = reader.GetString(0);
@@ -233,7 +234,8 @@ namespace RaldaBex.Common.DataBaseManager
                     user.user_email = reader.GetString(4);
                     user.list_rank = reader.GetInt32(5);
                 }
-                reader.Close();
+                if (reader != null)
+                    reader.Close();
                 sql.closeToDatabase();
             }
             return user;
@@ -248,7 +250,7 @@ namespace RaldaBex.Common.DataBaseManager
                 sql.connectToDatabase(path, "Data\\User_data.db");
                 string a = "select user_id, user_name, user_pass, user_nick, user_email, list_rank from user";
                 SQLiteDataReader reader = sql.ExecuteRead(a);
-                while (reader.Read())
+                while (reader != null && reader.Read())
                 {
                     user = new UserBean();
                     user.user_id = reader.GetString(0);
@@ -259,7 +261,8 @@ namespace RaldaBex.Common.DataBaseManager
                     user.list_rank = reader.GetInt32(5);
                     userlist.Add(user);
                 }
-                reader.Close();
+                if (reader != null)
+                    reader.Close();
                 sql.closeToDatabase();
             }
             return userlist;
@@ -296,7 +299,7 @@ namespace RaldaBex.Common.DataBaseManager
                 sql.connectToDatabase(path, "Data\\User_data.db");
                 string a = "select user_id, user_name, user_pass, user_nick, user_email from smalluser where user_name=@user_name";
                 SQLiteDataReader reader = sql.ExecuteRead(a, SQLiteDB.Param("@user_name", user_name));
-                while (reader.Read())
+                while (reader != null && reader.Read())
                 {
                     user = new UserBean();
                     user.user_id = reader.GetString(0);
@@ -305,7 +308,8 @@ namespace RaldaBex.Common.DataBaseManager
                     user.user_nick = reader.GetString(3);
                     user.user_email = reader.GetString(4);
                 }
-                reader.Close();
+                if (reader != null)
+                    reader.Close();
                 sql.closeToDatabase();
             }
             return user;
@@ -321,7 +325,7 @@ namespace RaldaBex.Common.DataBaseManager
                 sql.connectToDatabase(path, "Data\\User_data.db");
                 string a = "select user_id, user_name, user_pass, user_nick, user_email from smalluser where main_id=@main_id";
                 SQLiteDataReader reader = sql.ExecuteRead(a, SQLiteDB.Param("@main_id", main_id));
-                while (reader.Read())
+                while (reader != null && reader.Read())
                 {
                     user = new UserBean();
                     user.user_id = reader.GetString(0);
@@ -331,7 +335,8 @@ namespace RaldaBex.Common.DataBaseManager
                     user.user_email = reader.GetString(4);
                     userlist.Add(user);
                 }
-                reader.Close();
+                if (reader != null)
+                    reader.Close();
                 sql.closeToDatabase();
             }
             return userlist;
@@ -408,7 +413,7 @@ namespace RaldaBex.Common.DataBaseManager
                 sql.connectToDatabase(path, "Data\\User_data.db");
                 string a = "select game_id, game_name, game_host, game_type from game where game_host=@game_host";
                 SQLiteDataReader reader = sql.ExecuteRead(a, SQLiteDB.Param("@game_host", game_host));
-                while (reader.Read())
+                while (reader != null && reader.Read())
                 {
                     game = new GameBean();
                     game.game_id = reader.GetString(0);
@@ -416,7 +421,8 @@ namespace RaldaBex.Common.DataBaseManager
                     game.game_host = reader.GetString(2);
                     game.game_type = reader.GetString(3);
                 }
-                reader.Close();
+                if (reader != null)
+                    reader.Close();
                 sql.closeToDatabase();
             }
             return game;

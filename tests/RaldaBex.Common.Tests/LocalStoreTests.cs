@@ -99,7 +99,7 @@ namespace RaldaBex.Common.Tests
         }
 
         [Fact]
-        public void WithoutTheDatabaseFileNothingIsFoundAndNoFileIsMade()
+        public void WithoutTheDatabaseFileOrItsTablesNothingIsFound()
         {
             string path = SettingAndXmlTests.NewFolder();
             UserDaoAction.insertUser(path, User("1001", "alice", "pw1"), 2);
@@ -114,6 +114,13 @@ namespace RaldaBex.Common.Tests
             Assert.Empty(UserDaoAction.getAllSmallUser(path, "1001"));
             Assert.Null(GameDaoAction.selectGame(path, "s1.host"));
             Assert.Empty(Directory.GetFileSystemEntries(path));
+
+            // a database file that has no tables yet: the failed queries are logged to the service
+            GameBoxService.Start();
+            new SQLiteDB().createNewDatabase(path + "Data\\", "User_data.db");
+            Assert.Null(UserDaoAction.selectUser(path, "alice"));
+            Assert.Empty(UserDaoAction.getAllUser(path));
+            Assert.Null(GameDaoAction.selectGame(path, "s1.host"));
         }
     }
 }
