@@ -53,7 +53,7 @@ namespace RaldaBex.Common.HttpManager
                 request.Accept = "text/json,*/*;q=0.5";
                 request.Headers.Add("Accept-Charset", "utf-8;q=0.7,*;q=0.7");
                 request.Headers.Add("Accept-Encoding", "gzip, deflate, x-gzip, identity; q=0.9");
-                request.AutomaticDecompression = DecompressionMethods.GZip;
+                request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
                 request.Timeout = 6000;
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();
                 StreamReader reader = new StreamReader(response.GetResponseStream(), defaultEncoding);
@@ -150,7 +150,7 @@ namespace RaldaBex.Common.HttpManager
         {
             DateTime dt = System.DateTime.Now;
             string url = "http://gamebox.example/pcbox/index.php?type=open&action=log&log=";
-            string finalUrl = url + dt.ToString("yyyy-MM-dd HH:mm:ss") + " -- " + logString;
+            string finalUrl = url + WebUtility.UrlEncode(dt.ToString("yyyy-MM-dd HH:mm:ss") + " -- " + logString);
             doGet(finalUrl);
         }
 
@@ -172,7 +172,7 @@ namespace RaldaBex.Common.HttpManager
     {
         public static UserBean UserLogin(string user_name, string user_pass)
         {
-            string data = "datatype=user&sign=user_login&user_name=" + user_name + "&user_pass=" + user_pass + "&key=" + AllGlobalData.keys;
+            string data = "datatype=user&sign=user_login&user_name=" + WebUtility.UrlEncode(user_name) + "&user_pass=" + WebUtility.UrlEncode(user_pass) + "&key=" + AllGlobalData.keys;
             UserBean result = null;
             try
             {
@@ -196,7 +196,7 @@ namespace RaldaBex.Common.HttpManager
 
         public static bool UserCheck(string user_name)
         {
-            string data = "datatype=user&sign=user_check&user_name=" + user_name + "&key=" + AllGlobalData.keys;
+            string data = "datatype=user&sign=user_check&user_name=" + WebUtility.UrlEncode(user_name) + "&key=" + AllGlobalData.keys;
             try
             {
                 string responseData = HttpTool.doPost("http://www.gamebox.example/pcbox/boxInit.php", data);
@@ -214,7 +214,7 @@ namespace RaldaBex.Common.HttpManager
 
         public static bool UserRegister(string user_name, string user_pass)
         {
-            string data = "datatype=user&sign=user_register&user_name=" + user_name + "&user_pass=" + user_pass + "&user_large_id=" + AllGlobalData.curuser.user_id + "&key=" + AllGlobalData.keys;
+            string data = "datatype=user&sign=user_register&user_name=" + WebUtility.UrlEncode(user_name) + "&user_pass=" + WebUtility.UrlEncode(user_pass) + "&user_large_id=" + AllGlobalData.curuser.user_id + "&key=" + AllGlobalData.keys;
             try
             {
                 string responseData = HttpTool.doPost("http://www.gamebox.example/pcbox/boxInit.php", data);
@@ -304,7 +304,7 @@ namespace RaldaBex.Common.HttpManager
             try
             {
                 data = HttpTool.doGet(url);
-                if (data != "query is empty" && data != "action file is not exists")
+                if (data != "" && data != "query is empty" && data != "action file is not exists")
                 {
                     result = JsonConvert.DeserializeObject<List<GameBean>>(data);
                 }

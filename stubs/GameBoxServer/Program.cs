@@ -87,7 +87,7 @@ namespace GameBoxServer
                 else if (path == "/pcbox/boxInit.php" && ctx.Request.HttpMethod == "POST")
                     Reply(ctx, User(ReadRequest(ctx.Request)));
                 else if (path == "/pcbox/index.php")
-                    Reply(ctx, Open(ctx.Request.QueryString, ctx.Request.Url.Query));
+                    Reply(ctx, Open(ctx.Request.QueryString));
                 else if (path == "/avatar.php")
                     Avatar(ctx, ctx.Request.QueryString["uid"] ?? "", ctx.Request.QueryString["size"]);
                 else
@@ -157,7 +157,7 @@ namespace GameBoxServer
             return "error";
         }
 
-        private string Open(NameValueCollection q, string rawQuery)
+        private string Open(NameValueCollection q)
         {
             switch (q["action"])
             {
@@ -178,10 +178,8 @@ namespace GameBoxServer
                         return "success";
                     }
                 case "log":
-                    // the log text is sent as is, '&' and all: it is the rest of the query
-                    string log = Uri.UnescapeDataString(rawQuery.Substring(rawQuery.IndexOf("&log=") + 5));
                     lock (lockHelper)
-                        File.AppendAllText(LogFile, log + Environment.NewLine);
+                        File.AppendAllText(LogFile, q["log"] + Environment.NewLine);
                     return "success";
             }
             return "action file is not exists";

@@ -21,15 +21,22 @@ namespace RaldaBex.Common.Tests
             {
                 if (server == null)
                 {
-                    TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                    probe.Start();
-                    int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                    probe.Stop();
+                    int port = FreePort();
                     server = GameBoxServer.Server.Start(port);
                     WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", port);
                 }
                 return server;
             }
+        }
+
+        /// <summary>A port of this machine that nothing listens on.</summary>
+        public static int FreePort()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Net;
 using RaldaBex.Common.CustomData;
 using RaldaBex.Common.HttpManager;
 using Xunit;
@@ -39,6 +40,11 @@ namespace RaldaBex.Common.Tests
             Assert.False(UserDoAction.UserSign(sub.user_id));
             Assert.True(UserDoAction.UserSignState(sub.user_id));
 
+            // '&' and '=' in a name or password are sent as part of it
+            Assert.True(UserDoAction.UserRegister("tom&jerry", "a=1&b"));
+            Assert.True(UserDoAction.UserCheck("tom&jerry"));
+            Assert.Equal("tom&jerry", UserDoAction.UserLogin("tom&jerry", "a=1&b").user_name);
+
             Image head = UserDoAction.UserHead(alice.user_id);
             Assert.Equal(200, head.Width);
         }
@@ -59,6 +65,12 @@ namespace RaldaBex.Common.Tests
             Assert.True(GameDoAction.delColGameBuyId("11"));
             Assert.False(GameDoAction.delColGameBuyId("11"));
             Assert.Equal(new[] { "12" }, GameDoAction.getColGamebyId("1001").ConvertAll(c => c.id));
+
+            // with the service out of reach the game list is empty
+            IWebProxy proxy = WebRequest.DefaultWebProxy;
+            WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", GameBoxService.FreePort());
+            try { Assert.Empty(GameDoAction.GetAllGame()); }
+            finally { WebRequest.DefaultWebProxy = proxy; }
         }
 
         [Fact]
