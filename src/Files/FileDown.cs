@@ -38,9 +38,8 @@ namespace RaldaBex.Common.Files
             // the network.
             HttpWebRequest requests = (HttpWebRequest)WebRequest.Create(url);
             HttpWebResponse responses = (HttpWebResponse)requests.GetResponse();
-            long length = responses.ContentLength;
+            filesize = responses.ContentLength;
             responses.Close();
-            filesize = length;
             // Passes the current count, which is still 0 here, and uses the returned value as the
             // resume offset.
             totalDownloadedByte = FileDonwManage.AddUpDownItem(AllGlobalData.AppPath, url, filename, titile, totalDownloadedByte, filesize);
@@ -52,8 +51,8 @@ namespace RaldaBex.Common.Files
         {
             double unit = 1024 * 1024;
             // Example: 5242880 bytes / 1048576 gives 5.00, shown as "5.00M".
-            double downsize = Convert.ToDouble(totalDownloadedByte / unit);
-            double maxsize = Convert.ToDouble(filesize / unit);
+            double downsize = totalDownloadedByte / unit;
+            double maxsize = filesize / unit;
             DnItem.DownSize = downsize.ToString("f2") + "M/" + maxsize.ToString("f2") + "M";
             // Example: 1.50M of 3.00M gives 50.
             DnItem.DownProgressBar = Convert.ToInt32((downsize / maxsize) * 100);
@@ -105,18 +104,17 @@ namespace RaldaBex.Common.Files
                 HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create(url);
                 request.AddRange(startPosition, filesize);
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                long totalSize = response.ContentLength;//总大小
                 ns = response.GetResponseStream();
                 totalDownloadedByte = startPosition;
                 byte[] read = new byte[1024 * 4];
-                int size = ns.Read(read, 0, (int)read.Length);
+                int size = ns.Read(read, 0, read.Length);
                 // Writing starts at the resume offset so bytes already on disk are kept.
                 stream.Seek(startPosition, SeekOrigin.Begin);
                 while (size > 0)
                 {
                     totalDownloadedByte = size + totalDownloadedByte;
                     stream.Write(read, 0, size);
-                    size = ns.Read(read, 0, (int)read.Length);
+                    size = ns.Read(read, 0, read.Length);
                     // The chunk just read is neither written nor counted, so the saved count still
                     // matches the bytes on disk.
                     if (End)
