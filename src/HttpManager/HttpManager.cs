@@ -148,7 +148,7 @@ namespace RaldaBex.Common.HttpManager
         ///<param name="logString">日志内容</param>    
         public static void SubmitLog(string logString)
         {
-            DateTime dt = System.DateTime.Now;
+            DateTime dt = DateTime.Now;
             string url = "http://gamebox.example/pcbox/index.php?type=open&action=log&log=";
             string finalUrl = url + WebUtility.UrlEncode(dt.ToString("yyyy-MM-dd HH:mm:ss") + " -- " + logString);
             doGet(finalUrl);
@@ -163,8 +163,7 @@ namespace RaldaBex.Common.HttpManager
         {
             StackTrace st = new StackTrace(true);
             MethodBase mb = st.GetFrame(1).GetMethod();
-            string ret = mb.DeclaringType.FullName + "." + mb.Name + "catch-->";//类全名+方法名
-            return ret;
+            return mb.DeclaringType.FullName + "." + mb.Name + "catch-->";//类全名+方法名
         }
     }
 
@@ -325,8 +324,7 @@ namespace RaldaBex.Common.HttpManager
                 string data = HttpTool.doGet(url);
                 if (data != "query is empty" && data != "action file is not exists")
                 {
-                    List<GameBean> result2 = JsonConvert.DeserializeObject<List<GameBean>>(data);
-                    result = result2[0];
+                    result = JsonConvert.DeserializeObject<List<GameBean>>(data)[0];
                 }
             }
             catch (Exception oe)
@@ -344,8 +342,7 @@ namespace RaldaBex.Common.HttpManager
                 string data = HttpTool.doGet(url);
                 if (data != "query is empty" && data != "action file is not exists")
                 {
-                    List<GameBean> result2 = JsonConvert.DeserializeObject<List<GameBean>>(data);
-                    result = result2[0];
+                    result = JsonConvert.DeserializeObject<List<GameBean>>(data)[0];
                 }
             }
             catch (Exception oe)
