@@ -115,15 +115,15 @@ namespace RaldaBex.Common.Files
                 if (xmlArName.Value == key)
                 {
                     node = nodelist.Item(i);
-                    string[] testatt = Nodes[0].Split('|'); //属性
-                    string[] attres2 = Nodes[1].Split('|');
+                    string[] serverAttres = Nodes[0].Split('|'); //属性
+                    string[] valueAttres = Nodes[1].Split('|');
                     foreach (XmlNode cnode in node.ChildNodes)
                     {
-                        if (cnode.Attributes["Name"].InnerText == testatt[1])
+                        if (cnode.Attributes["Name"].InnerText == serverAttres[1])
                         {
                             // An existing server keeps its data attribute. Only the text of its
                             // first child is replaced, and the file is saved at once.
-                            cnode.ChildNodes[0].InnerText = attres2[1];
+                            cnode.ChildNodes[0].InnerText = valueAttres[1];
                             xmldoc.Save(path + filename);
                             reV = 1;
                             return reV;
@@ -138,7 +138,6 @@ namespace RaldaBex.Common.Files
                 XmlAttribute xmlAr = xmldoc.CreateAttribute("Name");
                 string[] attres = Nodes[0].Split('|');
                 XmlNode scenodes = xmldoc.CreateElement(attres[0]);
-                xmlAr = xmldoc.CreateAttribute("Name");
                 xmlAr.InnerText = attres[1];
                 scenodes.Attributes.Append(xmlAr);
                 xmlAr = xmldoc.CreateAttribute("data");
@@ -164,7 +163,7 @@ namespace RaldaBex.Common.Files
 
                 string[] strs = Nodes[0].Split('|');
                 XmlNode scenodes = xmldoc.CreateElement(strs[0]);
-                xa = xmldoc.CreateAttribute("Name"); ;
+                xa = xmldoc.CreateAttribute("Name");
                 xa.InnerText = strs[1];
                 scenodes.Attributes.Append(xa);
                 xa = xmldoc.CreateAttribute("data");
