@@ -34,9 +34,9 @@ namespace RaldaBex.Common.DataBaseManager
         /// <param name="dataName">数据库名称</param>
         public void deleteDatabase(string dataName)
         {
-            if (System.IO.File.Exists(@dataName))
+            if (System.IO.File.Exists(dataName))
             {
-                System.IO.File.Delete(@dataName);
+                System.IO.File.Delete(dataName);
             }
         }
 
